@@ -23,24 +23,24 @@ namespace Aspose.Words
     public class Document
     {
         private readonly MemoryStream stream = new MemoryStream();
-        internal readonly WordprocessingDocument Package;
+        private readonly WordprocessingDocument package;
 
         public Document(string fileName)
         {
             // Works on a copy in memory, so the file itself is never changed.
             byte[] bytes = File.ReadAllBytes(fileName);
             stream.Write(bytes, 0, bytes.Length);
-            Package = WordprocessingDocument.Open(stream, true);
+            package = WordprocessingDocument.Open(stream, true);
             Range = new Range(this);
         }
 
         public Range Range { get; }
 
-        internal Body Body => Package.MainDocumentPart.Document.Body;
+        internal Body Body => package.MainDocumentPart.Document.Body;
 
         public void Save(string fileName)
         {
-            Package.Save();
+            package.Save();
             File.WriteAllBytes(fileName, stream.ToArray());
         }
     }

@@ -147,6 +147,8 @@ namespace PICEditBat
         public static int picEdit(string inpFilePath, ref string outFilePath, string shipName, string pilotName1, string pilotName2, string pilotName3)
         {
             int ret = 0;
+            // Word processes already running are the user's, and are left alone below.
+            Process[] userWord = Process.GetProcessesByName("WINWORD");
             try
             {
                 if (File.Exists(inpFilePath))
@@ -193,8 +195,18 @@ namespace PICEditBat
             Process[] proc = Process.GetProcessesByName("WINWORD");
             foreach(var p in proc)
             {
-                p.Kill();
-                p.WaitForExit(10000);
+                if (Array.Exists(userWord, u => u.Id == p.Id))
+                {
+                    continue;
+                }
+                try
+                {
+                    p.Kill();
+                    p.WaitForExit(10000);
+                }
+                catch (Exception exc)
+                {
+                }
                 // The return codes are 0 ok, 1 input missing, 2 exception, 4 Word still running
                 // after 10 s; 4 overrides the others.
                 if(!p.HasExited)

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using DocumentFormat.OpenXml.Packaging;
@@ -52,6 +53,20 @@ namespace PICEditBat.Tests
                 Assert.Equal("000000", props.Color.Val.Value);
             }
             Assert.Equal(before, File.ReadAllBytes(template));
+        }
+
+        [Fact]
+        public void LeavesAWordThatWasRunningBefore()
+        {
+            string word = Path.Combine(dir, "WINWORD");
+            File.Copy("/bin/sleep", word);
+            Process running = Process.Start(word, "60");
+            string output = Path.Combine(dir, "out.doc");
+
+            PICEditBat.picEdit(Template("TotheMasterof"), ref output, "Ship", "A", "B", "C");
+
+            Assert.False(running.HasExited);
+            running.Kill();
         }
 
         [Fact]

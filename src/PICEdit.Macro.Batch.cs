@@ -97,8 +97,14 @@ namespace PICEditBat
 
                     PrinterSettings printDoc = new PrinterSettings();
                     printDoc.PrinterName = printerName;
-                    pdfViewer.PrintDocumentWithSettings(printDoc);
-                    pdfViewer.Close();
+                    try
+                    {
+                        pdfViewer.PrintDocumentWithSettings(printDoc);
+                    }
+                    finally
+                    {
+                        pdfViewer.Close();
+                    }
                 }
             }
             catch (Exception exc)

@@ -7,7 +7,6 @@ using System.IO;
 using Aspose.Words;
 using System.Drawing;
 using System.Drawing.Printing;
-using Microsoft.VisualBasic.CompilerServices;
 using static Microsoft.Office.Interop.Word.WdAlertLevel;
 using static Microsoft.Office.Interop.Word.WdSaveOptions;
 using static Microsoft.Office.Interop.Word.WdExportOptimizeFor;
@@ -33,14 +32,14 @@ namespace PICEditBat
                     // mode does nothing, and return codes are never passed back as the exit code.
                     case 3:
                         {
-                            if (Operators.CompareString(Conversions.ToString(args[0]).Trim(), "0", false) == 0)
+                            if (args[0].Trim() == "0")
                             {
-                                printPdf(Conversions.ToString(args[1]).Trim(), Conversions.ToString(args[2]).Trim());
+                                printPdf(args[1].Trim(), args[2].Trim());
                             }
 
-                            if (Operators.CompareString(Conversions.ToString(args[0]).Trim(), "1", false) == 0)
+                            if (args[0].Trim() == "1")
                             {
-                                deleteFileByExt(Conversions.ToString(args[1]).Trim(), Conversions.ToString(args[2]).Trim());
+                                deleteFileByExt(args[1].Trim(), args[2].Trim());
                             }
 
                             break;
@@ -48,13 +47,13 @@ namespace PICEditBat
 
                     case 7:
                         {
-                            if (Operators.CompareString(Conversions.ToString(args[0]).Trim(), "2", false) == 0)
+                            if (args[0].Trim() == "2")
                             {
-                                string inpFilePath = Conversions.ToString(args[1]).Trim();
-                                string outFilePath = Conversions.ToString(args[2]).Trim();
+                                string inpFilePath = args[1].Trim();
+                                string outFilePath = args[2].Trim();
                                 // Arguments are mode "2", input template, output path, ship name
                                 // and pilots 1 to 3; a pilot with no bookmark is skipped.
-                                picEdit(inpFilePath, ref outFilePath, Conversions.ToString(args[3]).Trim(), Conversions.ToString(args[4]).Trim(), Conversions.ToString(args[5]).Trim(), Conversions.ToString(args[6]).Trim());
+                                picEdit(inpFilePath, ref outFilePath, args[3].Trim(), args[4].Trim(), args[5].Trim(), args[6].Trim());
                             }
 
                             break;
@@ -169,7 +168,7 @@ namespace PICEditBat
                     bookMarkEdit(ref doc, ref docBuilder, "ThirdPilot", pilotName3);
 
                     // 出力ファイル指定拡張子チェック
-                    if (Operators.CompareString(Path.GetExtension(outFilePath), ".doc", false) == 0)
+                    if (Path.GetExtension(outFilePath) == ".doc")
                     {
                         doc.Save(outFilePath);
                     }

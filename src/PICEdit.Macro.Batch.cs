@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using System.Runtime.CompilerServices;
 using System.Diagnostics;
 using System.Reflection;
 using System.IO;

@@ -93,11 +93,11 @@ namespace PICEditBat
                     pdfViewer.AutoRotate = true;
                     pdfViewer.PrintAsImage = false;
 
-                    PrinterSettings printDoc = new PrinterSettings();
-                    printDoc.PrinterName = printerName;
+                    PrinterSettings printerSettings = new PrinterSettings();
+                    printerSettings.PrinterName = printerName;
                     try
                     {
-                        pdfViewer.PrintDocumentWithSettings(printDoc);
+                        pdfViewer.PrintDocumentWithSettings(printerSettings);
                     }
                     finally
                     {

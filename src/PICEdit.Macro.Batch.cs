@@ -105,7 +105,7 @@ namespace PICEditBat
                     }
                 }
             }
-            catch (Exception exc)
+            catch (Exception)
             {
                 ret = 1;
             }
@@ -140,7 +140,7 @@ namespace PICEditBat
                     }
                 }
             }
-            catch (Exception exc)
+            catch (Exception)
             {
             }
         }
@@ -190,7 +190,7 @@ namespace PICEditBat
                     ret = 1;
                 }
             }
-            catch (Exception exc)
+            catch (Exception)
             {
                 ret = 2;
             }
@@ -208,7 +208,7 @@ namespace PICEditBat
                     p.Kill();
                     p.WaitForExit(10000);
                 }
-                catch (Exception exc)
+                catch (Exception)
                 {
                 }
                 // The return codes are 0 ok, 1 input missing, 2 exception, 4 Word still running

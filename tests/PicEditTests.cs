@@ -11,7 +11,7 @@ namespace PICEditBat.Tests
     {
         private readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
 
-        // A template with one paragraph a bookmark, each holding a 10-byte text.
+        // A template with one paragraph per bookmark, each holding a 10-byte text.
         private string Template(params string[] bookmarks)
         {
             string path = Path.Combine(dir, "template.docx");
